@@ -54,7 +54,7 @@ namespace AWXToolbox.Tests
             File.WriteAllBytes(empty, new byte[0]);
             var cases = new (Func<string, bool> read, string otherType)[] {
                 (new AWXProduct1().ReadFile, m_files.Write(3, Samples.Image(), Samples.Pixels)),
-                (new AWXProduct3().ReadFile, m_files.Write(1, Samples.Grid(), Samples.Codes16(Samples.Codes))),
+                (new AWXProduct3().ReadFile, m_files.Write(1, Samples.Grid(), Samples.CodeData)),
                 (new AWXProduct4().ReadHead, m_files.Write(3, Samples.Head4(5), w => { })),
                 (new AWXProduct4_AMV().ReadFile, m_files.Write(3, Samples.Head4(101), Samples.Winds)) };
 

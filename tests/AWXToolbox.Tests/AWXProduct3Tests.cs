@@ -6,17 +6,17 @@ namespace AWXToolbox.Tests
 {
     public class AWXProduct3Tests : AwxTests
     {
-        private AWXProduct3 Read(Action<AwxWriter> head2, Action<AwxWriter> data, bool bigEndian = false)
+        private AWXProduct3 Read(Action<AwxWriter> head2, Action<AwxWriter> data)
         {
             AWXProduct3 p = new AWXProduct3();
-            Assert.True(p.ReadFile(m_files.Write(3, head2, data, bigEndian)));
+            Assert.True(p.ReadFile(m_files.Write(3, head2, data)));
             return p;
         }
 
         [Fact]
         public void ReadFile_ReadsGridOfTwoByteCodes()
         {
-            AWXProduct3 p = Read(Samples.Grid(), Samples.Codes16(Samples.Codes));
+            AWXProduct3 p = Read(Samples.Grid(), Samples.CodeData);
 
             Assert.Equal(200f, p.m_param.valueMin);
             Assert.Equal(350f, p.m_param.valueMax);
@@ -38,7 +38,7 @@ namespace AWXToolbox.Tests
         [Fact]
         public void LookUps_ByCellAndByPoint()
         {
-            AWXProduct3 p = Read(Samples.Grid(), Samples.Codes16(Samples.Codes));
+            AWXProduct3 p = Read(Samples.Grid(), Samples.CodeData);
             int x, y;
             float lon, lat;
 
@@ -56,7 +56,7 @@ namespace AWXToolbox.Tests
         [Fact]
         public void ToString_DescribesProduct()
         {
-            AWXProduct3 p = Read(Samples.Grid(), Samples.Codes16(Samples.Codes));
+            AWXProduct3 p = Read(Samples.Grid(), Samples.CodeData);
 
             Assert.Equal("海温(K)", p.GetProductTypeString());
             Assert.Equal("FY2E卫星海温(K)" + new DateTime(2026, 6, 1).ToString("f") + "月平均", p.ToString());
@@ -67,7 +67,7 @@ namespace AWXToolbox.Tests
         {
             Assert.Equal("未知的产品类型", new AWXProduct3().GetProductTypeString());
 
-            AWXProduct3 p = Read(Samples.Grid(2, 999, 99), Samples.Codes16(Samples.Codes));
+            AWXProduct3 p = Read(Samples.Grid(2, 999, 99), Samples.CodeData);
 
             Assert.Equal("未知的产品类型", p.GetProductTypeString());
             Assert.EndsWith("未知的产品类型" + p.m_param.timeBegin.ToString("f") + "未知的时间范围", p.ToString());
@@ -97,14 +97,14 @@ namespace AWXToolbox.Tests
         {
             AWXProduct3 p = new AWXProduct3();
 
-            Assert.False(p.ReadFile(m_files.Write(3, Samples.Grid(3), Samples.Codes16(Samples.Codes))));
+            Assert.False(p.ReadFile(m_files.Write(3, Samples.Grid(3), Samples.CodeData)));
             Assert.False(p.ReadFile(m_files.Write(3, Samples.Grid(), Samples.Codes16(Samples.Codes.Take(15).ToArray()))));
         }
 
         [Fact]
         public void Values_SpecialCodesAndOutOfQualityRange_GiveMinus999()
         {
-            AWXProduct3 p = Read(Samples.Grid(), Samples.Codes16(Samples.Codes));
+            AWXProduct3 p = Read(Samples.Grid(), Samples.CodeData);
 
             Assert.All(new[] { 5, 8, 9, 10 }, i => Assert.Equal(-999f, p.m_value[i]));
             Assert.Equal((360f, 100f), (p.m_value[13], p.m_value[15]));
@@ -114,7 +114,7 @@ namespace AWXToolbox.Tests
         [Fact]
         public void OutsideBoundsOrGrid_Throws()
         {
-            AWXProduct3 p = Read(Samples.Grid(), Samples.Codes16(Samples.Codes));
+            AWXProduct3 p = Read(Samples.Grid(), Samples.CodeData);
             int x, y;
             float lon, lat;
 
@@ -130,7 +130,7 @@ namespace AWXToolbox.Tests
         public void ReadHead_ImpossibleDate_Throws()
         {
             Assert.ThrowsAny<ArgumentOutOfRangeException>(() =>
-                new AWXProduct3().ReadHead(m_files.Write(3, Samples.Grid(month: 13), Samples.Codes16(Samples.Codes))));
+                new AWXProduct3().ReadHead(m_files.Write(3, Samples.Grid(month: 13), Samples.CodeData)));
         }
     }
 }

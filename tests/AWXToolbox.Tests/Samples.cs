@@ -44,6 +44,8 @@ namespace AWXToolbox.Tests
             return w => { foreach (int c in codes) w.I16(c); };
         }
 
+        public static readonly Action<AwxWriter> CodeData = Codes16(Codes);
+
         // Type-4 header: count elements of the given ID, 2026-07-15 06:00 to 06:45.
         public static Action<AwxWriter> Head4(int elementID, int count = 2, int month = 7)
         {
