@@ -76,8 +76,7 @@ namespace AWXToolbox
                     m_param.fileTime = new DateTime(m_head2.year, m_head2.month, m_head2.day,
                                         m_head2.hour, m_head2.minute, 0);
 
-                    // Unknown channel codes leave channelName unchanged, so the description may
-                    // contain null or a value from an earlier read.
+                    // Unknown channel codes leave channelName null.
                     switch (m_head2.channel)
                     {
                         case (1):
@@ -103,9 +102,10 @@ namespace AWXToolbox
                             break;
 
                         default:
+                            m_param.channelName = null;
                             break;
                     }
-                    // Unknown projection codes likewise leave projectionName unchanged.
+                    // Unknown projection codes likewise leave projectionName null.
                     switch (m_head2.projection)
                     {
                         case (0):
@@ -124,6 +124,7 @@ namespace AWXToolbox
                             m_param.projectionName = "等经纬度变换";
                             break;
                         default:
+                            m_param.projectionName = null;
                             break;
                     }
 
@@ -150,6 +151,7 @@ namespace AWXToolbox
             BinaryReader br;
             Int32 index;
 
+            _isHead2Loaded = false;
             // The second-level header depends on byte order and product type from the first-level
             // header, so that must be read first.
             if (!一级文件头已装载)
@@ -272,9 +274,9 @@ namespace AWXToolbox
                         m_head2.calibration = new UInt16[m_head2.sizeCalibration / 2];
                         for (index = 0; index < m_head2.calibration.Length; index++)
                         {
-                            // Unlike the header fields, calibration entries are read with
-                            // BinaryReader's little-endian order, not m_head1.byteOrder.
-                            m_head2.calibration[index] = br.ReadUInt16();
+                            // Like the header fields, calibration entries follow m_head1.byteOrder.
+                            buffer = br.ReadBytes(2);
+                            m_head2.calibration[index] = (UInt16)GetInt16(ref buffer, m_head1.byteOrder);
                         }
                     }
                     br.Close();

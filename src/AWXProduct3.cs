@@ -399,6 +399,7 @@ namespace AWXToolbox
         /// </summary>
         protected override bool ReadHead2(string fileName)
         {
+            this._isHead2Loaded = false;
             if ( !this.一级文件头已装载 )
             {
                 return false;

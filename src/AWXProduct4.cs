@@ -131,6 +131,7 @@ namespace AWXToolbox {
             string s;
             Encoding enc;
             BinaryReader fileIn;
+            _isHead2Loaded = false;
             // 产品相关：产品种类判断
             if (!一级文件头已装载) return false;
             if (m_head1.typeProduct != 4) return false;

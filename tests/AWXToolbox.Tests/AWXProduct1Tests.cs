@@ -5,12 +5,14 @@ namespace AWXToolbox.Tests
 {
     public class AWXProduct1Tests : AwxTests
     {
-        [Fact]
-        public void ReadFile_ReadsCloudImage()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ReadFile_ReadsCloudImage(bool bigEndian)
         {
             AWXProduct1 p = new AWXProduct1();
 
-            Assert.True(p.ReadFile(m_files.Write(1, Samples.Image(), Samples.Pixels)));
+            Assert.True(p.ReadFile(m_files.Write(1, Samples.Image(), Samples.Pixels, bigEndian)));
 
             Assert.Equal(70f, p.m_param.lonLeft);
             Assert.Equal(140.5f, p.m_param.lonRight);
