@@ -146,6 +146,7 @@ namespace AWXToolbox {
         }
         // 读取一级文件头
         protected bool ReadHead1(string fileName) {
+            _isHead1Loaded = false;
             try {
                 string s; 
                 byte[] b;
@@ -206,6 +207,7 @@ namespace AWXToolbox {
             string s;
             Encoding enc;
             BinaryReader fileIn;
+            _isHeadExtLoaded = false;
             if (!一级文件头已装载) return false;
             try {
                 enc = Encoding.ASCII;
